@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+namespace Zenronor.ChessProblems.PieceControls
+{
+    public partial class BlackRookControl : UserControl
+    {
+        /// <summary>
+        /// Layout and drawing come from the XAML only.
+        /// </summary>
+        public BlackRookControl()
+        {
+            InitializeComponent();
+        }
+    }
+}
