@@ -62,6 +62,12 @@ namespace Zenronor.ChessProblems
             this.buttonReset.Click += new EventHandler(resetButton_Click);
             this.ApplicationBar.Buttons.Add(this.buttonReset);
 
+            ApplicationBarIconButton buttonSkip = new ApplicationBarIconButton(new Uri("/Images/appbar_skip.png", UriKind.Relative));
+            buttonSkip.IsEnabled = false;
+            buttonSkip.Text = AppResources.BUTTON_SKIP;
+            buttonSkip.Click += new EventHandler(skipButton_Click);
+            this.ApplicationBar.Buttons.Add(buttonSkip);
+
             //// Create a new menu item with the localized string from AppResources.
             ApplicationBarMenuItem appBarMenuItem = new ApplicationBarMenuItem(AppResources.MENU_PROBLEMS);
             appBarMenuItem.Click += new EventHandler(menuProblems_Click);
@@ -390,6 +396,7 @@ namespace Zenronor.ChessProblems
             foreach (Object obj in this.ApplicationBar.Buttons)
             {
                 ApplicationBarIconButton appButton = obj as ApplicationBarIconButton;
+                appButton.IsEnabled = true;
                 // Hints are offered only on white's turn and only while moves remain within the
                 // solve count.
                 this.buttonHint.IsEnabled = (App.ViewModel.PlayerToPlay == Color.White) && (App.ViewModel.MoveCount < App.ViewModel.SolveCount);

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 
@@ -79,9 +78,13 @@ namespace Zenronor.ChessProblems
 
         private void PieceSelected(int piece)
         {
-            // Keeps the low 12 bits of the move and puts 0xa000 in the top four bits. For example,
-            // move 0x1234 becomes 0xa234.
-            Move = (UInt16)(0xa000 | ((int)Move & 0xfff));
+            // Keeps the low 12 bits of the move (its squares) and puts the chosen piece's promotion
+            // flag in the top four bits.
+            int flag = (piece == ChessPieceType.Rook) ? Engine.MoveHelper.PromoteRook
+                : (piece == ChessPieceType.Bishop) ? Engine.MoveHelper.PromoteBishop
+                : (piece == ChessPieceType.Knight) ? Engine.MoveHelper.PromoteKnight
+                : Engine.MoveHelper.PromoteQueen;
+            Move = (UInt16)(flag | ((int)Move & 0xfff));
 
             // Assumes the control is hosted directly in a Popup; anything else makes parent null
             // and throws.

@@ -4,6 +4,7 @@ using System.Windows.Shapes;
 using System.Windows;
 using System.Windows.Input;
 using Zenronor.ChessProblems.Engine;
+using Color = System.Windows.Media.Color;
 
 namespace Zenronor.ChessProblems
 {

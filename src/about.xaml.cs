@@ -3,10 +3,11 @@ using Zenronor.ChessProblems.Resources;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
+using Microsoft.Phone.Tasks;
+using System.Xml.Linq;
 
 namespace Zenronor.ChessProblems
 {
@@ -20,11 +21,24 @@ namespace Zenronor.ChessProblems
         public About()
         {
             InitializeComponent();
+
+            // The version is read from the app manifest, so the page follows the package instead
+            // of a hard-coded string.
+            var document = XDocument.Load("WMAppManifest.xml");
+            var version = document.Root.Element("App").Attribute("Version").Value;
+            this.txtVersion.Text = Resources.AppResources.PG_ABOUT_TEXTVERSION + " " + version;
+        }
+
+        private void buttonContact_Click(object sender, RoutedEventArgs e)
+        {
+            // Opens the phone's mail composer prefilled; the user still sends it.
+            var task = new EmailComposeTask() { To = "contact@puzzleapps.example", Subject = "Chess Problems" };
+            task.Show();
         }
 
         void Options_Click(object sender, EventArgs e)
         {
-            NavigationService.Navigate(new Uri("/options.xaml", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/OptionsPage.xaml", UriKind.Relative));
         }
 
         // Click Menu Blue
@@ -56,13 +70,14 @@ namespace Zenronor.ChessProblems
 
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
-            // Removes the previous page from the back stack, so Close and the back key skip over
-            // it.
-            this.NavigationService.RemoveBackEntry();
             this.ApplyLocalization();
 
-            // Buttons are added on every Loaded event, so loading the page twice would add
-            // duplicates.
+            // Loaded is raised each time the page is shown (again on return from the options
+            // page), so the buttons and the texts below are set up only once.
+            if (this.myApplicationBar.Buttons.Count > 0)
+            {
+                return;
+            }
             ApplicationBarIconButton buttonOptions = new ApplicationBarIconButton(new Uri("/Images/local/icons/dark/appbar.settings.rest.png", UriKind.Relative));
             buttonOptions.Text = AppResources.MENU_OPTIONS;
             buttonOptions.Click += new EventHandler(Options_Click);
@@ -88,8 +103,7 @@ namespace Zenronor.ChessProblems
 
         private void Close_Click(object sender, System.EventArgs e)
         {
-            // Goes back one entry; because the entry before this page was removed, it returns one
-            // page further.
+            // Goes back to the page that opened this one.
             NavigationService.GoBack();
         }
 

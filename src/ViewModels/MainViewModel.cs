@@ -4,7 +4,6 @@ using System.Text;
 using System.IO.IsolatedStorage;
 
 using Zenronor.ChessProblems.Resources;
-using Microsoft.Phone.Net.NetworkInformation;
 
 
 using Zenronor.ChessProblems.Engine;
@@ -288,9 +287,11 @@ namespace Zenronor.ChessProblems.ViewModels
 
         public void UnmakeMove()
         {
-            // Decrements every time, unlike UnmakeLastMove, so calling it after a White ply makes
-            // the count wrong.
-            MoveCount--;
+            // As in UnmakeLastMove, the count only changes when White's move is the one undone.
+            if (PlayerToPlay == 0)
+            {
+                MoveCount--;
+            }
             NotifyPropertyChanged("CanUndo");
             NotifyPropertyChanged("CanRedo");
             
@@ -318,6 +319,11 @@ namespace Zenronor.ChessProblems.ViewModels
             NotifyPropertyChanged("CanUndo");
         
             position.RedoMove();
+            // As in MakeMove, a redone White ply counts the move again.
+            if (PlayerToPlay == 0)
+            {
+                MoveCount++;
+            }
 
             NotifyPropertyChanged("Position");
             NotifyPropertyChanged("NextPlayer");
