@@ -1,6 +1,7 @@
 using System;
-using System.Text.RegularExpressions;
 using Xunit;
+using Zenronor.ChessProblems.Engine;
+using Zenronor.ChessProblems.ViewModels;
 
 namespace Zenronor.ChessProblems.Tests
 {
@@ -98,6 +99,24 @@ namespace Zenronor.ChessProblems.Tests
 
                 Assert.Contains("Problem 78: mate in", phone.Run("tap problems", "tap 77", "tap d5", "tap e6", "tap skip").Screen);
             }
+        }
+
+        [Fact]
+        public void TakingBackAndRedoingPliesKeepsTheMoveCount()
+        {
+            MainViewModel model = new MainViewModel();
+            model.LoadGame(77);
+            Assert.True(model.MakeMove(MoveHelper.GetMoveFromUCIString(model.Position, "d5e6")));
+            Assert.True(model.MakeMove(MoveHelper.GetMoveFromUCIString(model.Position, "c6c5")));
+            Assert.Equal(1, model.MoveCount);
+            model.UnmakeMove();
+            Assert.Equal(1, model.MoveCount);
+            model.UnmakeMove();
+            Assert.Equal(0, model.MoveCount);
+            model.RedoMove();
+            model.RedoMove();
+            Assert.Equal(1, model.MoveCount);
+            Assert.Equal(Color.White, model.PlayerToPlay);
         }
 
         [Fact]
