@@ -396,6 +396,7 @@ namespace Zenronor.ChessProblems
             foreach (Object obj in this.ApplicationBar.Buttons)
             {
                 ApplicationBarIconButton appButton = obj as ApplicationBarIconButton;
+                // Skip stays on while the game goes on; the three below follow the game.
                 appButton.IsEnabled = true;
                 // Hints are offered only on white's turn and only while moves remain within the
                 // solve count.
