@@ -28,14 +28,15 @@ namespace Zenronor.ChessProblems
             InitializeComponent();
         }
 
+        // LoadData does nothing once the data is loaded.
         private void Application_Launching(object sender, LaunchingEventArgs e)
         {
-            LoadData();
+            ViewModel.LoadData();
         }
 
         private void Application_Activated(object sender, ActivatedEventArgs e)
         {
-            LoadData();
+            ViewModel.LoadData();
         }
 
         private void Application_Deactivated(object sender, DeactivatedEventArgs e)
@@ -46,14 +47,6 @@ namespace Zenronor.ChessProblems
         private void Application_Closing(object sender, ClosingEventArgs e)
         {
             ViewModel.SaveData();
-        }
-
-        private static void LoadData()
-        {
-            if (!ViewModel.IsDataLoaded)
-            {
-                ViewModel.LoadData();
-            }
         }
     }
 }

@@ -10,7 +10,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
-using System.Windows.Media;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -68,8 +67,6 @@ internal sealed class XamlLoader
             return value.ToString();
         if (type.IsEnum)
             return Enum.Parse(type, (string)value);
-        if (type == typeof(Brush))
-            return new SolidColorBrush((Color)typeof(Colors).GetProperty((string)value).GetValue(null));
         if (type == typeof(PropertyPath))
             return new PropertyPath((string)value);
         return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
@@ -112,24 +109,15 @@ internal sealed class XamlLoader
     {
         foreach (XAttribute a in e.Attributes().Where(a => !a.IsNamespaceDeclaration && (a.Name.NamespaceName != X || a.Name.LocalName == "Name")))
         {
-            string name = a.Name.LocalName;
-            int dot = name.IndexOf('.');
             if (a.Name == XName.Get("Name", X))
             {
                 names[a.Value] = obj;
                 if (obj is FrameworkElement element)
                     element.Name = a.Value;
             }
-            else if (dot > 0)
-            {
-                XNamespace space = (a.Name.Namespace == XNamespace.None) ? e.GetDefaultNamespace() : a.Name.Namespace;
-                MethodInfo set = TypeOf(space + name.Substring(0, dot), a).GetMethod("Set" + name.Substring(dot + 1))
-                    ?? throw Error(a, "unknown attached property " + name);
-                set.Invoke(null, new[] { obj, Convert(Value(a.Value, a), set.GetParameters()[1].ParameterType) });
-            }
             else
             {
-                SetMember(a, obj, name, a.Value);
+                SetMember(a, obj, a.Name.LocalName, a.Value);
             }
         }
         foreach (XNode node in e.Nodes().Where(n => !(n is XComment)))

@@ -302,23 +302,6 @@ namespace Zenronor.ChessProblems.Engine
             return ToMove == Color.White ? Material : -Material;
         }
 
-        /// <summary>
-        /// True if the position occurred before with the same side to move since the last capture
-        /// or pawn move.
-        /// </summary>
-        internal bool IsRepetition()
-        {
-            int count = history.Count;
-            for (int i = count - 2; i >= 0 && i >= count - HalfMove; i -= 2)
-            {
-                if (history[i].hashKey == HashKey)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         internal bool IsAttacked(int square, int by)
         {
             if (square < 0)

@@ -5,33 +5,19 @@ namespace Zenronor.ChessProblems.Engine
     using System.Diagnostics;
 
     /// <summary>
-    /// Iterative deepening alpha-beta (negamax) on material with mate scores, a transposition
-    /// table, quiescence search and check evasion at the horizon. Searches the given position in
-    /// place with Position's silent make/unmake, so it raises no PositionChanged and leaves the
-    /// position as it found it.
+    /// Iterative deepening alpha-beta (negamax) on material with mate scores, quiescence search
+    /// and check evasion at the horizon. Searches the given position in place with Position's
+    /// silent make/unmake, so it raises no PositionChanged and leaves the position as it found it.
     /// </summary>
     public class Searcher
     {
         private const int Mate = 30000;
         private const int Infinite = 32000;
         private const int MaxDepth = 64;
-        private const byte Exact = 0, Lower = 1, Upper = 2;
-
-        private struct Entry
-        {
-            public ulong Key;
-            public ushort Move;
-            public short Score;
-            public sbyte Depth;
-            public byte Flag;
-        }
 
         private readonly Position position;
-        private readonly Entry[] table = new Entry[1 << 18];
         private readonly ushort[][] moves = new ushort[MaxDepth + 1][];
         private readonly int[][] order = new int[MaxDepth + 1][];
-        private readonly ushort[,] killers = new ushort[MaxDepth + 1, 2];
-        private readonly int[] historyScore = new int[4096];
         private readonly Stopwatch clock = new Stopwatch();
         private int rootDepth;
         private int nodes;
@@ -76,9 +62,6 @@ namespace Zenronor.ChessProblems.Engine
             {
                 return MoveHelper.Invalid;
             }
-            Array.Clear(table, 0, table.Length);
-            Array.Clear(killers, 0, killers.Length);
-            Array.Clear(historyScore, 0, historyScore.Length);
             clock.Restart();
             stopped = false;
             nodes = 0;
@@ -143,10 +126,6 @@ namespace Zenronor.ChessProblems.Engine
             {
                 return 0;
             }
-            if (position.IsRepetition() || position.HalfMove >= 100)
-            {
-                return 0;
-            }
             if (ply >= MaxDepth)
             {
                 return position.Evaluate();
@@ -165,26 +144,10 @@ namespace Zenronor.ChessProblems.Engine
                 return alpha;
             }
 
-            int index = (int)(position.HashKey & (ulong)(table.Length - 1));
-            ushort hashMove = 0;
-            if (table[index].Key == position.HashKey)
-            {
-                Entry entry = table[index];
-                hashMove = entry.Move;
-                int stored = FromTable(entry.Score, ply);
-                if (entry.Depth >= depth && (entry.Flag == Exact || (entry.Flag == Lower && stored >= beta)
-                    || (entry.Flag == Upper && stored <= alpha)))
-                {
-                    return stored;
-                }
-            }
-
             ushort[] list = moves[ply];
             int count = position.GenerateMoves(list, false);
-            ScoreMoves(list, count, ply, hashMove);
-            int startAlpha = alpha;
+            ScoreMoves(list, count, ply);
             int best = -Infinite;
-            ushort bestMove = 0;
             int legal = 0;
             for (int i = 0; i < count; i++)
             {
@@ -203,22 +166,9 @@ namespace Zenronor.ChessProblems.Engine
                 if (score > best)
                 {
                     best = score;
-                    bestMove = move;
-                    if (score > alpha)
-                    {
-                        alpha = score;
-                    }
+                    alpha = Math.Max(alpha, score);
                     if (score >= beta)
                     {
-                        if (position.Board[MoveHelper.To(move)] == 0)
-                        {
-                            historyScore[move & 0xfff] += depth * depth;
-                            if (killers[ply, 0] != move)
-                            {
-                                killers[ply, 1] = killers[ply, 0];
-                                killers[ply, 0] = move;
-                            }
-                        }
                         break;
                     }
                 }
@@ -227,11 +177,6 @@ namespace Zenronor.ChessProblems.Engine
             {
                 return inCheck ? -Mate + ply : 0;
             }
-            table[index].Key = position.HashKey;
-            table[index].Move = bestMove;
-            table[index].Score = (short)ToTable(best, ply);
-            table[index].Depth = (sbyte)Math.Max(depth, -100);
-            table[index].Flag = best >= beta ? Lower : best > startAlpha ? Exact : Upper;
             return best;
         }
 
@@ -261,7 +206,7 @@ namespace Zenronor.ChessProblems.Engine
             }
             ushort[] list = moves[ply];
             int count = position.GenerateMoves(list, !inCheck);
-            ScoreMoves(list, count, ply, 0);
+            ScoreMoves(list, count, ply);
             int legal = 0;
             for (int i = 0; i < count; i++)
             {
@@ -290,9 +235,9 @@ namespace Zenronor.ChessProblems.Engine
             return inCheck && legal == 0 ? -Mate + ply : best;
         }
 
-        // Hash move, then captures (most valuable victim, least valuable attacker), promotions,
-        // killers, then quiet moves by history.
-        private void ScoreMoves(ushort[] list, int count, int ply, ushort hashMove)
+        // Captures first (most valuable victim, least valuable attacker), then queen promotions,
+        // then quiet moves.
+        private void ScoreMoves(ushort[] list, int count, int ply)
         {
             int[] scores = order[ply];
             for (int i = 0; i < count; i++)
@@ -300,22 +245,14 @@ namespace Zenronor.ChessProblems.Engine
                 ushort move = list[i];
                 int victim = position.Board[MoveHelper.To(move)] & 7;
                 int flags = move & MoveHelper.MoveFlags;
-                if (move == hashMove)
-                {
-                    scores[i] = 1 << 30;
-                }
-                else if (victim != 0 || flags == MoveHelper.EnPassent || flags == MoveHelper.PromoteQueen)
+                if (victim != 0 || flags == MoveHelper.EnPassent || flags == MoveHelper.PromoteQueen)
                 {
                     scores[i] = (1 << 24) + Position.PieceValue[victim] * 16 + (flags == MoveHelper.PromoteQueen ? 8000 : 0)
                         - (position.Board[MoveHelper.From(move)] & 7);
                 }
-                else if (move == killers[ply, 0] || move == killers[ply, 1])
-                {
-                    scores[i] = (1 << 23) + (move == killers[ply, 0] ? 1 : 0);
-                }
                 else
                 {
-                    scores[i] = historyScore[move & 0xfff];
+                    scores[i] = 0;
                 }
             }
         }
@@ -337,17 +274,6 @@ namespace Zenronor.ChessProblems.Engine
             scores[bestIndex] = scores[start];
             scores[start] = score;
             return move;
-        }
-
-        // Mate scores are kept in the table relative to the node, not the root.
-        private static int ToTable(int score, int ply)
-        {
-            return score > Mate - MaxDepth * 2 ? score + ply : score < -Mate + MaxDepth * 2 ? score - ply : score;
-        }
-
-        private static int FromTable(int score, int ply)
-        {
-            return score > Mate - MaxDepth * 2 ? score - ply : score < -Mate + MaxDepth * 2 ? score + ply : score;
         }
     }
 }
