@@ -128,6 +128,7 @@ namespace Zenronor.ChessProblems
             InitializePlayers();
 
             this.chessBoard.ShowValidMoves = Settings.Instance.ShowValidMoves;
+            this.chessBoard.ShowAttackedSquares = Settings.Instance.ShowAttackedSquares;
 
             // On a fresh start nothing triggers a turn here; on returning from another page the
             // pending turn is resumed.

@@ -47,6 +47,11 @@ namespace Zenronor.ChessProblems.Tests
             Assert.Equal("e4", MoveHelper.GetNiceString(position, MoveHelper.GetMoveFromUCIString(position, "e2e4")));
             Assert.Equal("e2h1a8", SquareHelper.CoordToString(0x64) + SquareHelper.CoordToString(0x77) + SquareHelper.CoordToString(0, 0));
             Assert.Equal(ChessPieceType.Black | ChessPieceType.Queen, position.Board[0x03]);
+
+            // Rooks on one file are told apart by rank, pawns on one rank by file.
+            position = Fen("4k3/8/8/R2p4/2P1P3/8/8/R3K3 w - - 0 1");
+            Assert.Equal("R1a3", MoveHelper.GetNiceString(position, MoveHelper.GetMoveFromUCIString(position, "a1a3")));
+            Assert.Equal("cxd5", MoveHelper.GetNiceString(position, MoveHelper.GetMoveFromUCIString(position, "c4d5")));
         }
 
         [Fact]
@@ -136,12 +141,10 @@ namespace Zenronor.ChessProblems.Tests
 
             position = Fen("7k/4P3/8/8/8/8/8/K7 w - - 0 1");
             Assert.Equal(MoveHelper.PromoteQueen, MoveHelper.GetMoveFromUCIString(position, "e7e8") & MoveHelper.MoveFlags);
-            // "e7e8b" finds the queen (PromoteQueen holds PromoteBishop's bit), so the bishop is built.
             string[] pieces = { "q", "r", "n", "b" };
             for (int i = 0; i < 4; i++)
             {
-                Assert.True(position.MakeMove(i < 3 ? MoveHelper.GetMoveFromUCIString(position, "e7e8" + pieces[i])
-                    : MoveHelper.GenMove(0x14, 0x04, MoveHelper.PromoteBishop)));
+                Assert.True(position.MakeMove(MoveHelper.GetMoveFromUCIString(position, "e7e8" + pieces[i])));
                 Assert.Equal(ChessPieceType.White | " pnbrq".IndexOf(pieces[i]), position.Board[0x04]);
                 position.UnmakeLastMove();
                 Assert.Equal(ChessPieceType.White | ChessPieceType.Pawn, position.Board[0x14]);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Xunit;
 using Zenronor.ChessProblems.Engine;
 using Zenronor.ChessProblems.ViewModels;
@@ -106,9 +107,19 @@ namespace Zenronor.ChessProblems.Tests
         {
             MainViewModel model = new MainViewModel();
             model.LoadGame(77);
+            List<string> seen = new List<string>();
+            model.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "CanUndo" || e.PropertyName == "CanRedo")
+                {
+                    seen.Add(e.PropertyName + " " + (e.PropertyName == "CanUndo" ? model.CanUndo : model.CanRedo));
+                }
+            };
             Assert.True(model.MakeMove(MoveHelper.GetMoveFromUCIString(model.Position, "d5e6")));
             Assert.True(model.MakeMove(MoveHelper.GetMoveFromUCIString(model.Position, "c6c5")));
             Assert.Equal(1, model.MoveCount);
+            Assert.Equal(new[] { "CanUndo True", "CanRedo False", "CanUndo True", "CanRedo False" }, seen);
+            seen.Clear();
             model.UnmakeMove();
             Assert.Equal(1, model.MoveCount);
             model.UnmakeMove();
@@ -117,6 +128,7 @@ namespace Zenronor.ChessProblems.Tests
             model.RedoMove();
             Assert.Equal(1, model.MoveCount);
             Assert.Equal(Color.White, model.PlayerToPlay);
+            Assert.Equal(new[] { "CanUndo True", "CanRedo True", "CanUndo False", "CanRedo True", "CanRedo True", "CanUndo True", "CanRedo False", "CanUndo True" }, seen);
         }
 
         [Fact]

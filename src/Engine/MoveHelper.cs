@@ -80,7 +80,7 @@ namespace Zenronor.ChessProblems.Engine
             }
             foreach (ushort move in position.GenerateValidMoves())
             {
-                if (From(move) == from && To(move) == to && ((move & promotion) == promotion)) return move;
+                if (From(move) == from && To(move) == to && (promotion == 0 || (move & MoveFlags) == promotion)) return move;
             }
             throw new Exception("Didn't find a valid move");
         }
@@ -92,7 +92,7 @@ namespace Zenronor.ChessProblems.Engine
             int to = To(move);
             tmp += SquareHelper.CoordToString(from);
             tmp += SquareHelper.CoordToString(to);
-            tmp += PromotionString(move);
+            tmp += PromotionString(move).ToLower();
             return tmp;
         }
 
@@ -152,9 +152,9 @@ namespace Zenronor.ChessProblems.Engine
                     }
                 }
                 bool usedFrom = false;
-                if (fromRow.Keys.Count > 1)
+                if (fromCol.Keys.Count > 1)
                 {
-                    if (fromRow.Keys.Count > 2)
+                    if (fromCol.Keys.Count > 2)
                     {
                         usedFrom = true;
                         tmp += SquareHelper.CoordToString(from);
@@ -165,9 +165,9 @@ namespace Zenronor.ChessProblems.Engine
                         tmp += SquareHelper.CoordToString(from)[0];
                     }
                 }
-                else if (fromCol.Keys.Count > 1)
+                else if (fromRow.Keys.Count > 1)
                 {
-                    if (fromCol.Keys.Count > 2)
+                    if (fromRow.Keys.Count > 2)
                     {
                         usedFrom = true;
                         tmp += SquareHelper.CoordToString(from);
@@ -179,7 +179,7 @@ namespace Zenronor.ChessProblems.Engine
                     }
                 }
                 byte captured = Captured(position, move);
-                if (captured != 0)
+                if (captured != 0 || (move & MoveFlags) == EnPassent)
                 {
                     // Pawn captures always name the origin file, as in exd5, unless disambiguation
                     // already added it.

@@ -123,7 +123,8 @@ namespace Zenronor.ChessProblems.Model
         public int GetNextProblemID(int currentProblem)
         {
             int nextProblem;
-            // Random mode is entered only once every problem is solved and then stays on.
+            // Random mode is entered only once every problem is solved and stays on until the
+            // results are reset.
             if (randomMode)
             {
                 // Problem IDs are drawn until one differs from the current problem; with a single
@@ -160,6 +161,7 @@ namespace Zenronor.ChessProblems.Model
             {
                 problems[i].State = ChessProblem.ProblemState.NOT_PLAYED;
             }
+            randomMode = false;
             Save();
         }
     }

@@ -91,6 +91,8 @@ namespace Zenronor.ChessProblems.ViewModels
             string[] split = problemData.Split(skipListSeparator);            
 
             string fen = split[0]; 
+            // A record without "bm" leaves no stored best move, so GetHint searches.
+            hintMove = 0;
             
             // Must run before "bm" is parsed, since the UCI move is resolved against this
             // position.
@@ -278,6 +280,8 @@ namespace Zenronor.ChessProblems.ViewModels
 
                 NotifyPropertyChanged("Position");
                 NotifyPropertyChanged("NextPlayer");
+                NotifyPropertyChanged("CanUndo");
+                NotifyPropertyChanged("CanRedo");
                 
                 return true;
             }
@@ -292,13 +296,12 @@ namespace Zenronor.ChessProblems.ViewModels
             {
                 MoveCount--;
             }
-            NotifyPropertyChanged("CanUndo");
-            NotifyPropertyChanged("CanRedo");
-            
             position.UnmakePly();
 
             NotifyPropertyChanged("Position");
             NotifyPropertyChanged("NextPlayer");
+            NotifyPropertyChanged("CanUndo");
+            NotifyPropertyChanged("CanRedo");
         }
         public void UnmakeLastMove()
         {            
@@ -312,12 +315,10 @@ namespace Zenronor.ChessProblems.ViewModels
             NotifyPropertyChanged("Position");
             NotifyPropertyChanged("NextPlayer");
             NotifyPropertyChanged("CanUndo");
+            NotifyPropertyChanged("CanRedo");
         }
         public void RedoMove()
         {
-            NotifyPropertyChanged("CanRedo");
-            NotifyPropertyChanged("CanUndo");
-        
             position.RedoMove();
             // As in MakeMove, a redone White ply counts the move again.
             if (PlayerToPlay == 0)
@@ -327,6 +328,8 @@ namespace Zenronor.ChessProblems.ViewModels
 
             NotifyPropertyChanged("Position");
             NotifyPropertyChanged("NextPlayer");
+            NotifyPropertyChanged("CanRedo");
+            NotifyPropertyChanged("CanUndo");
         }
 
         public ushort GetHint()
