@@ -109,8 +109,6 @@ namespace System.Windows.Navigation
             Show(page, uri, NavigationMode.Back);
         }
 
-        public void RemoveBackEntry() => back.TryPop(out _);
-
         private void Show(PhoneApplicationPage page, string uri, NavigationMode mode)
         {
             Current = page;
