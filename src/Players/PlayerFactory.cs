@@ -24,11 +24,11 @@ namespace Zenronor.ChessProblems.Players
 
         private static Player CreatePlayer(int playerType)
         {
-            if (playerType == 0)
+            if (playerType == Players.HumanPlayer)
             {
                 return new HumanPlayer();
             }
-            else if (playerType == 1)
+            else if (playerType == Players.ZenronorChessPlayer)
             {
                 return new ZenronorChessPlayer(Settings.Instance.AllottedTime, Settings.Instance.MaxPly);
             }

@@ -198,7 +198,7 @@ namespace Zenronor.ChessProblems.ViewModels
         public string NextPlayer
         {
             // ToMove 0 shows the black-to-play text; any other value shows white.
-            get { return (PlayerToPlay == 0) ?  AppResources.MAIN_BLACK_PLAY : AppResources.MAIN_WHITE_PLAY; }
+            get { return (PlayerToPlay == Color.Black) ?  AppResources.MAIN_BLACK_PLAY : AppResources.MAIN_WHITE_PLAY; }
             
         }
 
@@ -273,7 +273,7 @@ namespace Zenronor.ChessProblems.ViewModels
         {
             if ( position.MakeMove(move) == true)
             {
-                if (PlayerToPlay == 0)
+                if (PlayerToPlay == Color.Black)
                 {
                     MoveCount++;
                 }
@@ -292,7 +292,7 @@ namespace Zenronor.ChessProblems.ViewModels
         public void UnmakeMove()
         {
             // As in UnmakeLastMove, the count only changes when White's move is the one undone.
-            if (PlayerToPlay == 0)
+            if (PlayerToPlay == Color.Black)
             {
                 MoveCount--;
             }
@@ -307,7 +307,7 @@ namespace Zenronor.ChessProblems.ViewModels
         {            
             // The count only changes when White's move was the last one undone, which matches
             // MakeMove.
-            if (PlayerToPlay == 0)
+            if (PlayerToPlay == Color.Black)
             {
                 MoveCount--;
             }
@@ -321,7 +321,7 @@ namespace Zenronor.ChessProblems.ViewModels
         {
             position.RedoMove();
             // As in MakeMove, a redone White ply counts the move again.
-            if (PlayerToPlay == 0)
+            if (PlayerToPlay == Color.Black)
             {
                 MoveCount++;
             }
