@@ -47,12 +47,12 @@ namespace Zenronor.ChessProblems
         }
 
         // Press menu blue
-        void _menuBar_FunctionActivated(FunctionCode productivityCode)
+        void _menuBar_FunctionActivated(FunctionCode functionCode)
         {
             // The returned orientation is not used; only the function code chooses the orientation
             // passed below.
             int nOrientation = NewFunctionBar.startOrientation();
-            if (productivityCode == FunctionCode.ApplicationIdMenu)
+            if (functionCode == FunctionCode.ApplicationIdMenu)
             {
                 NewFunctionBar.SetOrientationChoice(this,3);
             }

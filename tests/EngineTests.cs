@@ -64,7 +64,7 @@ namespace Zenronor.ChessProblems.Tests
             position.PositionChanged += m => events.Add(m);
             Assert.True(position.MakeMove(move));
             Assert.True(IsMate(position));
-            Assert.Equal("1. Rd8", position.GetPNG());
+            Assert.Equal("1. Rd8", position.GetPGN());
 
             byte[] board = position.Board.ToArray();
             position.UnmakePly();
@@ -79,11 +79,11 @@ namespace Zenronor.ChessProblems.Tests
         {
             Position position = new Position();
             Assert.True(Play(position, "e2e4", "e7e5", "g1f3"));
-            Assert.Equal("1. e4 e5 2. Nf3", position.GetPNG());
+            Assert.Equal("1. e4 e5 2. Nf3", position.GetPGN());
             position.InitializeFromFen("rnbqkbnr/pppppppp/8/8/4P3/8/PPPP1PPP/RNBQKBNR b KQkq e3 0 7");
             Assert.True(!position.CanUndo && position.ToMove == Color.Black);
             Assert.True(Play(position, "e7e5", "g1f3"));
-            Assert.Equal("7... e5 8. Nf3", position.GetPNG());
+            Assert.Equal("7... e5 8. Nf3", position.GetPGN());
         }
 
         [Fact]
@@ -113,7 +113,7 @@ namespace Zenronor.ChessProblems.Tests
             Assert.Equal("e1g1 e1c1", Castlings(position));
             Assert.True(Play(position, "e1g1"));
             Assert.Equal(ChessPieceType.White | ChessPieceType.Rook, position.Board[0x75]);
-            Assert.Equal("1. O-O", position.GetPNG());
+            Assert.Equal("1. O-O", position.GetPGN());
 
             // A rook move loses its side only; a king move loses both.
             position = Fen(Castles);
@@ -171,7 +171,7 @@ namespace Zenronor.ChessProblems.Tests
             position.UnmakePly();
             Assert.True(Play(position, "c2c4"));
             Assert.False(position.CanRedo);
-            Assert.Equal("1. c4", position.GetPNG());
+            Assert.Equal("1. c4", position.GetPGN());
         }
 
         [Fact]
@@ -204,7 +204,7 @@ namespace Zenronor.ChessProblems.Tests
             ushort reply = Search(position, 6);
             Assert.Equal(board, position.Board);
             Assert.True(position.ToMove == Color.Black && position.CanUndo && position.CanRedo && events == 0);
-            Assert.Equal("1. Rc5", position.GetPNG());
+            Assert.Equal("1. Rc5", position.GetPGN());
             Assert.Contains(reply, position.GenerateValidMoves());
         }
     }

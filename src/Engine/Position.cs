@@ -173,7 +173,7 @@ namespace Zenronor.ChessProblems.Engine
         /// <summary>
         /// The plies since the start or FEN as PGN movetext, e.g. "1. e4 e5 2. Nf3" or "3... Kh8 4. Qg7".
         /// </summary>
-        public string GetPNG()
+        public string GetPGN()
         {
             Position replay = new Position();
             replay.Load(startFen);

@@ -84,10 +84,9 @@ namespace Zenronor.ChessProblems.ViewModels
             // 0.
             MoveCount=0;  // We let MakeMove() handle that
 
-            System.Resources.ResourceManager resMng = Zenronor.ChessProblems.PGN.PB.ResourceManager;
             // The record is "FEN;bm move;dm N;pv line", for example "<fen>;bm e2e4;dm 2"; field 0
             // must be the FEN.
-            string problemData = resMng.GetString("PB" + id);
+            string problemData = PGN.PB.ResourceManager.GetString("PB" + id);
             string[] split = problemData.Split(skipListSeparator);            
 
             string fen = split[0]; 
@@ -342,16 +341,15 @@ namespace Zenronor.ChessProblems.ViewModels
             }
 
             // Perform the search
-            Searcher search1 = new Searcher(position);
-            search1.AllottedTime = Settings.Instance.AllottedTime;
-            search1.MaxPly = Settings.Instance.MaxPly;
-            ushort engineMove = search1.Search();
-            return engineMove;
+            Searcher searcher = new Searcher(position);
+            searcher.AllottedTime = Settings.Instance.AllottedTime;
+            searcher.MaxPly = Settings.Instance.MaxPly;
+            return searcher.Search();
         }
 
         public string GetPGNGame()
         {
-            return position.GetPNG();
+            return position.GetPGN();
         }
 
 
