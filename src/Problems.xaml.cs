@@ -51,7 +51,7 @@ namespace Zenronor.ChessProblems
                 App.ViewModel.ResetResults();
                 // A fresh split is needed because the old groups are materialized lists; resetting
                 // the source makes the list redraw the states.
-                splitted = splitted = App.ViewModel.Problems.SplitInPart(5);
+                splitted = App.ViewModel.Problems.SplitInPart(5);
                 list.ItemsSource = splitted;
             }
         }

@@ -84,7 +84,7 @@ namespace Zenronor.ChessProblems
                 : (piece == ChessPieceType.Bishop) ? Engine.MoveHelper.PromoteBishop
                 : (piece == ChessPieceType.Knight) ? Engine.MoveHelper.PromoteKnight
                 : Engine.MoveHelper.PromoteQueen;
-            Move = (UInt16)(flag | ((int)Move & 0xfff));
+            Move = (UInt16)(flag | (Move & 0xfff));
 
             // Assumes the control is hosted directly in a Popup; anything else makes parent null
             // and throws.
